@@ -258,13 +258,19 @@ namespace Microsoft.DDSolutions.UI
             if (initialFormattedValue == null)
                 initialFormattedValue = string.Empty;
 
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            // On .NET Framework the base call places the editor in the grid's editing panel. Mono's
+            // grid places it itself, and there the base call would put the grid's shared text box in
+            // its place.
+            if (Type.GetType("Mono.Runtime") == null)
+                base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
             CheckBoxComboEditingControl editor =
                 (CheckBoxComboEditingControl)this.DataGridView.EditingControl;
             editor.Height = 200;
 
             // The editor is loaded from the raw cell Value, not from the formatted value passed
-            // in.
+            // in. Mono hands the editor its grid only after this method, and loading checks items.
+            editor.EditingControlDataGridView = this.DataGridView;
+            editor.PreserveItemStates = false;
             editor.EditingControlFormattedValue =
                 this.Value;
 
@@ -344,6 +350,10 @@ namespace Microsoft.DDSolutions.UI
             }
             set
             {
+                // Mono's grid assigns the edited value again right after PrepareEditingControlForEdit;
+                // the list it prepared, unchecked items included, is kept until the next edit.
+                if (preserveStates)
+                    return;
                 string values = value as string;
                 if (!string.IsNullOrEmpty(values))
                 {
@@ -431,6 +441,7 @@ namespace Microsoft.DDSolutions.UI
             }
             // Makes the row tall enough for every item: 5 items give 110 pixels.
             dataGridView.Rows[lRowIndex].Height = this.Items.Count * cRowHeight;
+            PreserveItemStates = true;
         }
 
         public bool RepositionEditingControlOnValueChange

@@ -65,9 +65,8 @@ namespace Microsoft.DDSolutions.SqlReportServer
             // initialize with default version number
             int version = 0;
             // strip server domain name from url, create http request for ReportServer endpoint
-            Regex r = new Regex(@"//\w*/");
-            // \w does not match dots, hyphens or ports, so only a single-label host matches;
-            // otherwise m.Value is empty and the request goes to "http:ReportServer/".
+            Regex r = new Regex(@"//[^/]*/");
+            // The host runs to the first slash after "//", dots, hyphens and port included.
             Match m = r.Match(rsUrl);
             // The scheme is always http, whatever scheme the given URL used.
             HttpWebRequest req = (HttpWebRequest)WebRequest.Create("http:" + m.Value + "ReportServer/");
