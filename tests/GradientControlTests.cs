@@ -15,10 +15,7 @@ namespace Microsoft.DDSolutions.Tests
             using (GradientForm form = new GradientForm())
             {
                 form.ClientSize = new Size(200, 200);
-                Bitmap bitmap = Draw(form);
-
-                AssertNear(Color.FromArgb(131, 166, 244), bitmap.GetPixel(1, 1));
-                AssertNear(Color.FromArgb(0, 60, 165), bitmap.GetPixel(bitmap.Width - 2, bitmap.Height - 2));
+                AssertGradient(form, new Point(1, 1), Color.FromArgb(131, 166, 244), new Point(form.Width - 2, form.Height - 2), Color.FromArgb(0, 60, 165));
             }
         }
 
@@ -28,10 +25,7 @@ namespace Microsoft.DDSolutions.Tests
             using (GradientPanel panel = new GradientPanel())
             {
                 panel.Size = new Size(200, 200);
-                Bitmap bitmap = Draw(panel);
-
-                AssertNear(Color.White, bitmap.GetPixel(1, 1));
-                AssertNear(Color.FromArgb(71, 94, 148), bitmap.GetPixel(198, 198));
+                AssertGradient(panel, new Point(1, 1), Color.White, new Point(198, 198), Color.FromArgb(71, 94, 148));
             }
         }
 
@@ -41,15 +35,11 @@ namespace Microsoft.DDSolutions.Tests
             using (GradientLabel label = new GradientLabel())
             {
                 label.Size = new Size(100, 100);
-                Bitmap bitmap = Draw(label);
-                AssertNear(Color.White, bitmap.GetPixel(50, 0));
-                AssertNear(Color.FromArgb(0, 51, 153), bitmap.GetPixel(50, 99));
+                AssertGradient(label, new Point(50, 0), Color.White, new Point(50, 99), Color.FromArgb(0, 51, 153));
 
                 label.StartGradientColor = Color.Red;
                 label.EndGradientColor = Color.Lime;
-                bitmap = Draw(label);
-                AssertNear(Color.Red, bitmap.GetPixel(50, 0));
-                AssertNear(Color.Lime, bitmap.GetPixel(50, 99));
+                AssertGradient(label, new Point(50, 0), Color.Red, new Point(50, 99), Color.Lime);
             }
         }
 
@@ -59,16 +49,12 @@ namespace Microsoft.DDSolutions.Tests
             using (GradientToolStrip toolStrip = new GradientToolStrip())
             {
                 toolStrip.Size = new Size(200, 100);
-                Bitmap bitmap = Draw(toolStrip);
                 // The renderer draws the strip's border over the last row.
-                AssertNear(Color.White, bitmap.GetPixel(100, 0));
-                AssertNear(Color.FromArgb(61, 128, 223), bitmap.GetPixel(100, 98));
+                AssertGradient(toolStrip, new Point(100, 0), Color.White, new Point(100, 98), Color.FromArgb(61, 128, 223));
 
                 toolStrip.StartGradientColor = Color.Red;
                 toolStrip.EndGradientColor = Color.Lime;
-                bitmap = Draw(toolStrip);
-                AssertNear(Color.Red, bitmap.GetPixel(100, 0));
-                AssertNear(Color.Lime, bitmap.GetPixel(100, 98));
+                AssertGradient(toolStrip, new Point(100, 0), Color.Red, new Point(100, 98), Color.Lime);
             }
         }
 
@@ -78,6 +64,8 @@ namespace Microsoft.DDSolutions.Tests
             using (TitlePanel title = new TitlePanel())
             {
                 title.Size = new Size(200, 30);
+                // The first paint sets the dark blue BackColor; on screen that repaints the panel.
+                Draw(title);
                 Bitmap bitmap = Draw(title);
 
                 Assert.Equal(DockStyle.Top, title.Dock);
@@ -95,10 +83,15 @@ namespace Microsoft.DDSolutions.Tests
         static Bitmap Draw(Control control)
         {
             Bitmap bitmap = new Bitmap(control.Width, control.Height);
-            // TitlePanel takes its dark blue BackColor in its first paint; on screen that repaints it.
-            control.DrawToBitmap(bitmap, new Rectangle(Point.Empty, control.Size));
             control.DrawToBitmap(bitmap, new Rectangle(Point.Empty, control.Size));
             return bitmap;
+        }
+
+        static void AssertGradient(Control control, Point start, Color startColor, Point end, Color endColor)
+        {
+            Bitmap bitmap = Draw(control);
+            AssertNear(startColor, bitmap.GetPixel(start.X, start.Y));
+            AssertNear(endColor, bitmap.GetPixel(end.X, end.Y));
         }
 
         static void AssertNear(Color expected, Color actual)
