@@ -14,8 +14,9 @@ namespace Microsoft.DDSolutions.Tests
         readonly List<string> roleChanges = new List<string>();
 
         /// <summary>
-        /// A shown grid of one user, alice, with role columns at 3 (SharePoint), 4 (ReportServer)
-        /// and 5, each offering Admin, Reader and Contributor and holding "Admin;Reader".
+        /// A shown grid of two users with role columns at 3 (SharePoint), 4 (ReportServer) and 5,
+        /// each offering Admin, Reader and Contributor: alice holds "Admin;Reader" in each, bob
+        /// "Contributor".
         /// </summary>
         public CheckBoxComboColumnTests()
         {
@@ -37,6 +38,7 @@ namespace Microsoft.DDSolutions.Tests
                 grid.Columns.Add(column);
             }
             grid.Rows.Add("alice", "Alice Smith", "CONTOSO", "Admin;Reader", "Admin;Reader", "Admin;Reader");
+            grid.Rows.Add("bob", "Bob Jones", "CONTOSO", "Contributor", "Contributor", "Contributor");
             form.Controls.Add(grid);
             form.Show();
         }
@@ -46,9 +48,9 @@ namespace Microsoft.DDSolutions.Tests
             form.Dispose();
         }
 
-        CheckedListBox BeginEdit(int columnIndex)
+        CheckedListBox BeginEdit(int columnIndex, int rowIndex = 0)
         {
-            grid.CurrentCell = grid[columnIndex, 0];
+            grid.CurrentCell = grid[columnIndex, rowIndex];
             Assert.True(grid.BeginEdit(true));
             return (CheckedListBox)grid.EditingControl;
         }
@@ -76,6 +78,21 @@ namespace Microsoft.DDSolutions.Tests
             grid.CurrentCell = grid[0, 0];
             Assert.Equal("Reader;Contributor", grid[3, 0].Value);
             Assert.Equal(2, roleChanges.Count);
+        }
+
+        [Fact]
+        public void EditingAnotherUsersCell_ReportsThatUsersOwnChanges()
+        {
+            BeginEdit(3);
+            grid.CurrentCell = grid[0, 0];
+
+            CheckedListBox editor = BeginEdit(3, 1);
+            Assert.Equal(new[] { "Contributor", "Admin", "Reader" }, editor.Items.Cast<string>());
+            editor.SetItemChecked(1, true);
+            grid.CurrentCell = grid[0, 1];
+
+            Assert.Equal("Contributor;Admin", grid[3, 1].Value);
+            Assert.Equal(new[] { "bob Admin Added SharePoint" }, roleChanges);
         }
 
         [Fact]

@@ -11,6 +11,7 @@ namespace Microsoft.DDSolutions.Tests
     {
         [Theory]
         [InlineData("10.50.1600.1", typeof(ReportingService2008Proxy), "ReportService2005.asmx")]
+        [InlineData("11.0.2100.60", typeof(ReportingService2008Proxy), "ReportService2005.asmx")]
         [InlineData("9.00.1399.00", typeof(ReportingServiceProxy), "ReportService.asmx")]
         [InlineData("unknown", typeof(ReportingServiceProxy), "ReportService.asmx")]
         public void CreateReportService_PicksTheProxyForTheServersVersion(string version, System.Type proxyType, string endpoint)
@@ -34,6 +35,22 @@ namespace Microsoft.DDSolutions.Tests
         public void CreateReportService_UnreachableServer_ThrowsWebException()
         {
             Assert.Throws<WebException>(() => ReportServiceFactory.CreateReportService("http://localhost:" + FreePort() + "/ReportServer/ReportService.asmx"));
+        }
+
+        [Fact]
+        public void CreateReportService_HttpsUrl_ProbesOverHttps()
+        {
+            int port = FreePort();
+            HttpListener server = Program.Start(port, "10.50.1600.1");
+            try
+            {
+                // The stand-in speaks plain http only, so a probe that keeps https cannot read it.
+                Assert.Throws<WebException>(() => ReportServiceFactory.CreateReportService("https://localhost:" + port + "/ReportServer/ReportService.asmx"));
+            }
+            finally
+            {
+                server.Close();
+            }
         }
 
         static int FreePort()

@@ -14,11 +14,12 @@ namespace Microsoft.DDSolutions.UI
         protected override void OnPaintBackground(PaintEventArgs pevent)
         {
             pevent.Graphics.CompositingQuality = CompositingQuality.HighQuality;
-            base.OnPaint(pevent);
+            base.OnPaintBackground(pevent);
             Rectangle rectangle1 = new Rectangle(0, 0, Width, Height);
             LinearGradientBrush brush = new LinearGradientBrush(rectangle1, Color.FromArgb(131, 166, 244), Color.FromArgb(0, 60, 165), LinearGradientMode.ForwardDiagonal);
 
             pevent.Graphics.FillRectangle(brush, rectangle1);
+            brush.Dispose();
         }
     }
 }

@@ -11,7 +11,7 @@ namespace Microsoft.DDSolutions.UI {
 		private Color endGradient = Color.FromArgb( 0, 0x33, 0x99 );
 
         protected override void OnPaintBackground( PaintEventArgs pevent ) {
-			base.OnPaint( pevent );
+			base.OnPaintBackground( pevent );
 			// Covers the whole client area from its origin, whatever the label's position.
 			Rectangle rc = new Rectangle( 0, 0, this.Width, this.Height );
 			// Vertical mode runs from the start colour at the top edge to the end colour at the

@@ -18,6 +18,7 @@ namespace Microsoft.DDSolutions.UI
             e.Graphics.CompositingQuality = CompositingQuality.HighQuality;
             e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
             e.Graphics.FillRectangle(brush, DisplayRectangle);
+            brush.Dispose();
         }
     }
 }

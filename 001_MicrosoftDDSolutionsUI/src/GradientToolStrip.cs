@@ -15,12 +15,13 @@ namespace Microsoft.DDSolutions.UI
         /// </summary>
         protected override void OnPaintBackground(PaintEventArgs pevent)
         {
-            base.OnPaint(pevent);
+            base.OnPaintBackground(pevent);
 
             Rectangle rectangle = new Rectangle(0, 0, this.Width, this.Height);
             LinearGradientBrush brush = new LinearGradientBrush(rectangle, startGradient, endGradient, LinearGradientMode.Vertical);
 
             pevent.Graphics.FillRectangle(brush, rectangle);
+            brush.Dispose();
         }
         /// <summary>
         /// The colors are read at paint time, so a new value shows on the next repaint.

@@ -113,6 +113,7 @@ namespace Microsoft.DDSolutions.UI
             }
 
             e.Graphics.FillRectangle(brush, rectangle);
+            brush.Dispose();
         }
     }
 }

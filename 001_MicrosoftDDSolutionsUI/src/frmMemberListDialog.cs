@@ -202,6 +202,11 @@ namespace Microsoft.DDSolutions.UI
         protected override void OnEnter(int rowIndex, bool throughMouseClick)
         {
             base.OnEnter(rowIndex, throughMouseClick);
+            // The item states are the column's: each cell starts from none, so that its edit takes
+            // them from its own value and not from another row's.
+            CheckBoxComboColumn column = (CheckBoxComboColumn)this.OwningColumn;
+            foreach (string item in column.AllItems)
+                column.SetItemState(CheckBoxComboColumn.ItemState.Uninitialized, item);
         }
 
         /// <summary>

@@ -37,17 +37,17 @@ namespace Microsoft.DDSolutions.SqlReportServer
             // The probe issues a live HTTP GET each call; a network or HTTP failure throws out of
             // here and no proxy is created.
             int majorVersion = GetSSRSVersion(url);
-            if (majorVersion == 10)
+            if (majorVersion >= 10)
             {
-                // The standard proxy is never used when the major version is 10; its endpoint name
-                // is swapped for the 2005 one before building the proxy.
+                // The standard proxy is never used from major version 10 on; its endpoint name is
+                // swapped for the 2005 one before building the proxy.
                 url = url.Replace("ReportService.asmx", "ReportService2005.asmx");
                 reportService = new ReportingService2008Proxy(url);
             }
             else
             {
-                // Any other version, including 0 when no version string was found, gets the
-                // standard proxy with the URL unchanged.
+                // An earlier version, or 0 when no version string was found, gets the standard
+                // proxy with the URL unchanged.
                 reportService = new ReportingServiceProxy(url);
             }
             return reportService;
@@ -68,18 +68,19 @@ namespace Microsoft.DDSolutions.SqlReportServer
             Regex r = new Regex(@"//[^/]*/");
             // The host runs to the first slash after "//", dots, hyphens and port included.
             Match m = r.Match(rsUrl);
-            // The scheme is always http, whatever scheme the given URL used.
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create("http:" + m.Value + "ReportServer/");
+            // The probe keeps the scheme of the given URL.
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(rsUrl.Substring(0, m.Index) + m.Value + "ReportServer/");
             req.Credentials = CredentialCache.DefaultCredentials;
             req.Method = "GET";
             // get response, SOAP apis endpoints are enabled in SSRS configuration
-            WebResponse resp = req.GetResponse();
-            StreamReader sr = new StreamReader(resp.GetResponseStream(), System.Text.Encoding.UTF8);
-            string html = sr.ReadToEnd();
-            sr.Close();
-            resp.Close();
+            string html;
+            using (WebResponse resp = req.GetResponse())
+            using (StreamReader sr = new StreamReader(resp.GetResponseStream(), System.Text.Encoding.UTF8))
+            {
+                html = sr.ReadToEnd();
+            }
             // the title of the page contains version of Reporting Services, we can parse that number with regex
-            Regex regex = new Regex(@"(?<ver>\d*\.\d*\.\d*\.\d*)");
+            Regex regex = new Regex(@"(?<ver>\d+\.\d+\.\d+\.\d+)");
             // The first dotted four-part number anywhere in the page wins, e.g. "10.50.1600.1"
             // gives 10.
             Match match = regex.Match(html);
@@ -89,8 +90,6 @@ namespace Microsoft.DDSolutions.SqlReportServer
                 // parse major number of version
                 string[] verSplit = ssrsVersion.Split('.');
                 int intValue = 0;
-                // The \d* groups may be empty, e.g. "...1.2" yields an empty first part; TryParse
-                // then fails and 0 is kept.
                 if (verSplit.Length > 0 && int.TryParse(verSplit[0], out intValue))
                 { 
                     version = intValue;
