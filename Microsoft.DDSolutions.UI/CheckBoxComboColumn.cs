@@ -231,7 +231,7 @@ namespace Microsoft.DDSolutions.UI
                     if (this.DataGridView.Rows[args.CurrentRow].Cells["User"] != null)
                     {
                         args.User = this.DataGridView.Rows[args.CurrentRow].Cells["User"].Value.ToString();
-                        args.Role = column.AllItems[index].ToString();
+                        args.Role = column.AllItems[index];
                         args.ItemState = column.GetItemState(index);
                         // Column 3 maps to SharePoint and column 4 to ReportServer. Any other
                         // column keeps the default Client tier.
@@ -340,14 +340,13 @@ namespace Microsoft.DDSolutions.UI
             {
                 // Joins the checked items with semicolons, for example "Admin;Reader". The
                 // trailing separator is then dropped.
-                string formattedValue = "";
                 StringBuilder sb = new StringBuilder();
                 foreach (object item in this.CheckedItems)
                 {
                     sb.Append(item.ToString());
                     sb.Append(";");
                 }
-                formattedValue = sb.ToString();
+                string formattedValue = sb.ToString();
                 int index = formattedValue.LastIndexOf(';');
                 if (index > 0 && index == formattedValue.Length - 1)
                     formattedValue = formattedValue.Remove(index, 1);
@@ -431,7 +430,6 @@ namespace Microsoft.DDSolutions.UI
         public void PrepareEditingControlForEdit(bool selectAll)
         {
             CheckBoxComboColumn column = (CheckBoxComboColumn)this.dataGridView.Columns[this.dataGridView.CurrentCell.ColumnIndex];
-            int index = 0;
             // Appends every column item not already shown, unchecked. An item seen for the first
             // time is marked Unselected, so checking it later counts as Added.
             foreach (string item in column.AllItems)
@@ -442,7 +440,6 @@ namespace Microsoft.DDSolutions.UI
                     if (column.GetItemState(item) == CheckBoxComboColumn.ItemState.Uninitialized)
                         column.SetItemState(CheckBoxComboColumn.ItemState.Unselected, item);
                 }
-                index++;
             }
             // Makes the row tall enough for every item: 5 items give 110 pixels.
             dataGridView.Rows[lRowIndex].Height = this.Items.Count * cRowHeight;
@@ -498,9 +495,8 @@ namespace Microsoft.DDSolutions.UI
         protected override void OnItemCheck(ItemCheckEventArgs ice)
         {
             base.OnItemCheck(ice);
-            int index = ice.Index;
             CheckBoxComboColumn column = (CheckBoxComboColumn)dataGridView.Columns[this.dataGridView.CurrentCell.ColumnIndex];
-            string itemValue = this.Items[index].ToString();
+            string itemValue = this.Items[ice.Index].ToString();
 
             // Only real check changes move the state. Checked: Uninitialized becomes Initial,
             // Unselected becomes Added, Deleted returns to Initial. Unchecked: Initial becomes

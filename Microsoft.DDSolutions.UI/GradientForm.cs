@@ -15,10 +15,10 @@ namespace Microsoft.DDSolutions.UI
         {
             pevent.Graphics.CompositingQuality = CompositingQuality.HighQuality;
             base.OnPaintBackground(pevent);
-            Rectangle rectangle1 = new Rectangle(0, 0, Width, Height);
-            LinearGradientBrush brush = new LinearGradientBrush(rectangle1, Color.FromArgb(131, 166, 244), Color.FromArgb(0, 60, 165), LinearGradientMode.ForwardDiagonal);
+            Rectangle rectangle = new Rectangle(0, 0, Width, Height);
+            LinearGradientBrush brush = new LinearGradientBrush(rectangle, Color.FromArgb(131, 166, 244), Color.FromArgb(0, 60, 165), LinearGradientMode.ForwardDiagonal);
 
-            pevent.Graphics.FillRectangle(brush, rectangle1);
+            pevent.Graphics.FillRectangle(brush, rectangle);
             brush.Dispose();
         }
     }
